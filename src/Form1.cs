@@ -115,7 +115,7 @@ namespace SRReport
                 dTable.Columns.Add("HN");
                 dTable.Columns.Add("Patient Name");
                 dTable.Columns.Add("Procedure Name");
-                dTable.Columns.Add("Study Date");
+                dTable.Columns.Add("Study Date", typeof(DateTime));
                 dTable.Columns.Add("Modality");
                 dTable.Columns.Add("PATH");
                 string patiendID = string.Empty;
@@ -129,6 +129,7 @@ namespace SRReport
                 pathImage = pathImage.Replace("SR-Viewer", "DICOMOBJ");
 
                 string[] _files = Directory.GetFiles(pathImage, "*.*");
+                Array.Sort(_files, StringComparer.OrdinalIgnoreCase);
 
                 if (_files.Length >= 1)
                 {
@@ -174,15 +175,15 @@ namespace SRReport
                             {
                                 examName = df.Dataset.GetString(DicomTags.BodyPartExamined, "");
                             }
-                            // เพิ่ม DateTime.ParseExact ตัวแปร stDate : yyyyMMdd -->  DateTime --> dd/MM/yyyy 
+                            // เพิ่ม DateTime.ParseExact ตัวแปร stDate : yyyyMMdd -->  DateTime (แสดงผลเป็น dd/MM/yyyy)
                             modality = df.Dataset.GetString(DicomTags.Modality, "");
+                            object conDate = DBNull.Value;
                             if (!string.IsNullOrEmpty(stDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(stDate, "yyyyMMdd", null);
-                                stDate = conDate.ToString("dd/MM/yyyy");
+                                conDate = DateTime.ParseExact(stDate, "yyyyMMdd", null);
                             }
                             // สำหรับการเพิ่มรายการ HN the patient name the procedure Name the Study date and Time  the modality of file และ the path of file
-                            object[] lData = { patiendID, patientName, examName, stDate, modality, filePath };
+                            object[] lData = { patiendID, patientName, examName, conDate, modality, filePath };
                             dTable.Rows.Add(lData);
                         }
                     }
@@ -192,6 +193,7 @@ namespace SRReport
                     dataGridView1.Columns["PATH"].Visible = false;
                     // ปุ่มการให้ฟิลด์เรียงลำดับ กำหนดให้ เป็น แบบแสดงผลจากมากไปน้อย ตาม ฟิลด์ Study date
                     dataGridView1.Sort(dataGridView1.Columns[3], ListSortDirection.Descending);
+                    dataGridView1.DefaultCellStyle.Format = "dd/MM/yyyy";
                     // Set Size of Column in DataGrid 
                     dataGridView1.Columns[0].Width = 150;// Max Width 150
                     dataGridView1.Columns[1].Width = 200;// Max Width 200
@@ -546,6 +548,7 @@ namespace SRReport
             {
 
                 this.htmlValue = string.Empty;
+                this.codemeaning = 0;
                 ClickToShowReport(this.dataGridView1.Rows[e.RowIndex].Cells[5].Value.ToString());
             }
 
