@@ -223,17 +223,23 @@ namespace Dicom.Data
 
     public class DcmFragmentSequence : DcmItem
     {
-        public readonly List<byte[]> Fragments = new List<byte[]>();
+        internal DcmFragmentSequence(gdcm.DataElement element, DcmDataset owner) : base(element, owner) { }
 
-        internal DcmFragmentSequence(gdcm.DataElement element, DcmDataset owner) : base(element, owner)
+        // Copied from GDCM only when asked for, not at each Load.
+        public List<byte[]> Fragments
         {
-            gdcm.SequenceOfFragments fragments = element.GetSequenceOfFragments();
-            for (uint i = 0; i < fragments.GetNumberOfFragments(); i++)
+            get
             {
-                gdcm.ByteValue value = fragments.GetFragment(i).GetByteValue();
-                byte[] data = new byte[(uint)value.GetLength()];
-                value.GetBuffer(data, (uint)data.Length);
-                Fragments.Add(data);
+                List<byte[]> list = new List<byte[]>();
+                gdcm.SequenceOfFragments fragments = element.GetSequenceOfFragments();
+                for (uint i = 0; i < fragments.GetNumberOfFragments(); i++)
+                {
+                    gdcm.ByteValue value = fragments.GetFragment(i).GetByteValue();
+                    byte[] data = new byte[(uint)value.GetLength()];
+                    value.GetBuffer(data, (uint)data.Length);
+                    list.Add(data);
+                }
+                return list;
             }
         }
     }
