@@ -18,7 +18,7 @@ public class Form1Tests
 
     static void AssertInOrder(string html, params string[] parts)
     {
-        Assert.Matches(string.Join("(.|\n)*", parts.Select(Regex.Escape)), html);
+        Assert.Matches("(?s)" + string.Join(".*", parts.Select(Regex.Escape)), html);
     }
 
     [Fact]
