@@ -532,7 +532,7 @@ namespace SRReport
                     foreach (DcmItemSequenceItem sItem in sq.SequenceItems)
                     {
                         DcmDataset sds = sItem.Dataset;
-                        LoadDataSet(sds, count + 1);
+                        LoadDataSet(sds, tab + 1);
                     }
                     htmlValue += "<br>";
                     count = 1;
