@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
@@ -175,12 +176,12 @@ namespace SRReport
                             {
                                 examName = df.Dataset.GetString(DicomTags.BodyPartExamined, "");
                             }
-                            // เพิ่ม DateTime.ParseExact ตัวแปร stDate : yyyyMMdd -->  DateTime (แสดงผลเป็น dd/MM/yyyy)
+                            // เพิ่ม DateTime.TryParseExact ตัวแปร stDate : yyyyMMdd -->  DateTime (แสดงผลเป็น dd/MM/yyyy)
                             modality = df.Dataset.GetString(DicomTags.Modality, "");
                             object conDate = DBNull.Value;
-                            if (!string.IsNullOrEmpty(stDate))
+                            if (DateTime.TryParseExact(stDate, "yyyyMMdd", null, DateTimeStyles.None, out DateTime date))
                             {
-                                conDate = DateTime.ParseExact(stDate, "yyyyMMdd", null);
+                                conDate = date;
                             }
                             // สำหรับการเพิ่มรายการ HN the patient name the procedure Name the Study date and Time  the modality of file และ the path of file
                             object[] lData = { patiendID, patientName, examName, conDate, modality, filePath };
@@ -239,9 +240,8 @@ namespace SRReport
                         // Patientâ™°s Birth Date
                         else if (GetName.Trim() == "Patient's Birth Date")
                         {
-                            if (!string.IsNullOrEmpty(Value.Trim()))
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 birthDate = "<b>" + GetName + " : </b>" + conDate.ToString("dd/MM/yyyy");
                             }
                         }
@@ -253,9 +253,8 @@ namespace SRReport
                         // Study Date
                         else if (GetName.Trim() == "Study Date")
                         {
-                            if (!string.IsNullOrEmpty(Value.Trim()))
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 studyDate = "<b>" + GetName + " : </b>" + conDate.ToString("dd/MM/yyyy");
                             }
                         }
@@ -287,9 +286,8 @@ namespace SRReport
                         // Content Date
                         else if (GetName.Trim() == "Content Date")
                         {
-                            if (!string.IsNullOrEmpty(Value.Trim()))
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 contentDate = "<b>" + conDate.ToString("dd/MM/yyyy")+"</b>";
                             }
                         }
@@ -383,9 +381,8 @@ namespace SRReport
                         }
                         else if (GetName.Trim() == "Patient's Birth Date")// Patient Birt day
                         {
-                            if (Value != null)
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 birthDate = "<b>" + GetName + " : </b>" + conDate.ToString("dd/MM/yyyy");
                             }
                         }
@@ -395,9 +392,8 @@ namespace SRReport
                         }
                         else if (GetName.Trim() == "Study Date")// Study Date
                         {
-                            if (Value != null)
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 studyDate = "<b>" + GetName + " : </b>" + conDate.ToString("dd/MM/yyyy");
                             }
                         }
@@ -423,9 +419,8 @@ namespace SRReport
                         }
                         else if (GetName.Trim() == "Content Date")// Content Date
                         {
-                            if (Value != null)
+                            if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
                             {
-                                DateTime conDate = DateTime.ParseExact(Value.Trim(), "yyyyMMdd", null);
                                 contentDate = "<b>" + conDate.ToString("dd/MM/yyyy")+"</b>";
                             }
                         }
@@ -544,11 +539,13 @@ namespace SRReport
 
         private void dataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex >= 0 && e.RowIndex < 50)
+            if (e.RowIndex >= 0)
             {
 
                 this.htmlValue = string.Empty;
                 this.codemeaning = 0;
+                this.conceptNameCodeSequence = this.institutionName = this.patientName = this.patientID = this.birthDate = this.sex = string.Empty;
+                this.studyDate = this.studyID = this.accno = this.refPhysician = this.compFlag = this.veriFlag = this.contentDate = this.contentTime = string.Empty;
                 ClickToShowReport(this.dataGridView1.Rows[e.RowIndex].Cells[5].Value.ToString());
             }
 
