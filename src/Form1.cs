@@ -222,11 +222,11 @@ namespace SRReport
                 {
                     // โหลด dicom file ที่พบจาก path ที่ดึงมาได้
                     df.Load(path, DicomReadOptions.Default);
-                    // วนรอบอ่านค่าเอกลักษ é°ñ DICOM ไฟล์
+                    // วนรอบอ่านค่าเอกลักษณ์ DICOM ไฟล์
                     foreach (DcmItem item in df.Dataset.Elements)
                     {
                         _elem = item;
-                        // นำค่าเอกลักษ é°ñ DICOM ไฟล์ เช็คชื่อว่า แต่ละ  attribute ต่าง ๆ ถ้ามี attribute ที่ต้องการแสดง ให้เพิ่ม  string htmlvalue
+                        // นำค่าเอกลักษณ์ DICOM ไฟล์ เช็คชื่อว่า แต่ละ  attribute ต่าง ๆ ถ้ามี attribute ที่ต้องการแสดง ให้เพิ่ม  string htmlvalue
                         // PatientsName
                         if (GetName.Trim() == "Patient's Name")
                         {
@@ -237,7 +237,7 @@ namespace SRReport
                         {
                             patientID = "<b>" + GetName + " : </b>" + WebUtility.HtmlEncode(Value.Trim());
                         }
-                        // Patientâ™°s Birth Date
+                        // Patient's Birth Date
                         else if (GetName.Trim() == "Patient's Birth Date")
                         {
                             if (DateTime.TryParseExact(Value.Trim(), "yyyyMMdd", null, DateTimeStyles.None, out DateTime conDate))
@@ -245,7 +245,7 @@ namespace SRReport
                                 birthDate = "<b>" + GetName + " : </b>" + conDate.ToString("dd/MM/yyyy");
                             }
                         }
-                        // Patientâ™°s Sex
+                        // Patient's Sex
                         else if (GetName.Trim() == "Patient's Sex")
                         {
                             sex = "<b>" + GetName + " : </b>" + WebUtility.HtmlEncode(Value.Trim());
@@ -268,7 +268,7 @@ namespace SRReport
                         {
                             studyID = "<b>" + GetName + " : </b>" + WebUtility.HtmlEncode(Value.Trim());
                         }
-                        //Referring Physicianâ™°s Name
+                        //Referring Physician's Name
                         else if (GetName.Trim() == "Referring Physician's Name")
                         {
                             refPhysician = "<b>" + GetName + " : </b>" + WebUtility.HtmlEncode(Value.Trim());
@@ -301,7 +301,7 @@ namespace SRReport
                         {
                             institutionName = WebUtility.HtmlEncode(Value.Trim());
                         }
-                        // เช็คว่าเอกลักษ é°ñ item คือ DcmItemSequence หรือ ไม่ หาก item คือ DcmItemSequence ท่าเท่ากับ true ให้ทำลูปการ อ่าน Item Sequence ใน DICOM ไฟล์ 
+                        // เช็คว่าเอกลักษณ์ item คือ DcmItemSequence หรือ ไม่ หาก item คือ DcmItemSequence ท่าเท่ากับ true ให้ทำลูปการ อ่าน Item Sequence ใน DICOM ไฟล์ 
                         if (item is DcmItemSequence)
                         {
                             // กำหนดให้ตัวแปร item -type conver-> sequence item
@@ -311,9 +311,9 @@ namespace SRReport
                             {
                                     // วนรอบการชื่ออ่าน Dicom Data Set
                                     DcmDataset sds  = sItem.Dataset;
-                                    // เรียกใช้ function LoadDataSet สำหรับ  ปริ้นค่าเอกลักษ é°ñ Dcitem ใน DICOM ไฟล์
+                                    // เรียกใช้ function LoadDataSet สำหรับ  ปริ้นค่าเอกลักษณ์ Dcitem ใน DICOM ไฟล์
                                     LoadDataSet(sds, 1);
-                                // เช็คว่า จากเอกลักษ é°ñ  dcitem ใน DICOM ไฟล์ นั้น มี attribute Code meaning หรือ ไม่
+                                // เช็คว่า จากเอกลักษณ์  dcitem ใน DICOM ไฟล์ นั้น มี attribute Code meaning หรือ ไม่
                                     if (GetName.Trim() == "Code Meaning" && codemeaning == 0)
                                     {
                                         conceptNameCodeSequence = WebUtility.HtmlEncode(Value.Trim());
@@ -361,7 +361,7 @@ namespace SRReport
                 // replace หา folder ที่ชื่อว่า SR-Viewer เพี่อให้่ทำการเปิดแสดงผลล่าสุด ไฟล์ DICOM SR ใน folder DICOMOBJ  เนื่ด DICOM บางไฟล์ไม่สามารถ download ออกมาได้ได้
                 pathImage = pathImage.Replace("SR-Viewer", "DICOMOBJ");
                 string[] _files = Directory.GetFiles(pathImage, "*.*");
-                // ตรวจสอบ ตัวแปร _files มีค่าอักขระมากกว่า หรือ เท่ากับ 1 까 เดินลู๊ภอ่าน  DICOM ล่าสุด
+                // ตรวจสอบ ตัวแปร _files มีค่าอักขระมากกว่า หรือ เท่ากับ 1 เดินลู๊ปอ่าน  DICOM ล่าสุด
                 if (_files.Length >= 1)
                 {
                     // เปิดไฟล์ DICOM ล่าสุด
